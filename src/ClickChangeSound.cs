@@ -144,6 +144,8 @@ public class ClickChangeSound : MonoBehaviour {
     /// </summary>
     public void LoadTheAudioSystem()
     {
+        // The panel may not have woken yet, and the loads report back through instance.
+        instance=this;
         for(int i=0;i<21;i++)
         {
             if(PlayerPrefs.HasKey(AudiosaveFile+i.ToString()))

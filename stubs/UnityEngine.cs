@@ -215,6 +215,11 @@ namespace UnityEngine
 		/// <summary>Runs to the first yield now; the frame loop resumes it.</summary>
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
+			if (!this || !gameObject.activeInHierarchy)
+			{
+				Debug.Log("Coroutine couldn't be started because the game object '" + name + "' is inactive!");
+				return null;
+			}
 			var co = new Coroutine { owner = this, routine = routine };
 			co.Advance();
 			return co;

@@ -70,15 +70,17 @@ public class JobTests : IDisposable
 		Assert.False(PlayerPrefs.HasKey("ImageData1"));
 	}
 
-	[Fact]
-	public void BackgroundNeedsAtLeast512AndTakesTheOldSize()
+	[Theory]
+	[InlineData(".jpg")]
+	[InlineData(".bmp")]
+	public void BackgroundNeedsAtLeast512AndTakesTheOldSize(string type)
 	{
 		Game();
-		Pick("background", Picture("small.jpg", 600, 300, 10));
+		Pick("background", Picture("small" + type, 600, 300, 10));
 		Assert.True(Program.clickChangeImage.PixelDefineSection.activeSelf);
 		Assert.Equal("background", Program.changeValue.BackGroundImage.sprite.name);
 		Assert.False(PlayerPrefs.HasKey("ImageData12"));
-		string path = Picture("big.jpg", 600, 600, 10);
+		string path = Picture("big" + type, 600, 600, 10);
 		Pick("background", path);
 		Sprite background = Program.changeValue.BackGroundImage.sprite;
 		Assert.Equal((1024, 768), (background.texture.width, background.texture.height));

@@ -38,13 +38,12 @@ namespace UnityEngine
 			GameObject go = target as GameObject ?? (target as Component)?.gameObject;
 			go.keep = true;
 		}
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
+		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : GameObject
 		{
-			GameObject source = original as GameObject ?? (original as Component).gameObject;
-			GameObject copy = source.Clone(null);
+			GameObject copy = original.Clone(null);
 			copy.transform.position = position;
 			copy.WakeAll();
-			return original is GameObject ? copy as T : copy.GetComponent(original.GetType()) as T;
+			return (T)copy;
 		}
 		public static T FindObjectOfType<T>() where T : Object { return FindObjectsOfType<T>().FirstOrDefault(); }
 		public static T[] FindObjectsOfType<T>() where T : Object
@@ -132,7 +131,6 @@ namespace UnityEngine
 			components.Add(c);
 		}
 		public T GetComponent<T>() where T : Component { return components.OfType<T>().FirstOrDefault(); }
-		internal Component GetComponent(Type type) { return components.FirstOrDefault(type.IsInstanceOfType); }
 
 		internal GameObject Clone(Transform parent)
 		{
@@ -270,8 +268,9 @@ namespace UnityEngine
 			Time.frameCount++;
 			Time.time += dt;
 			var live = GameObject.all.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<Behaviour>().Where(b => b.awake).ToList();
-			foreach (var b in live.Where(b => !b.started && b.enabled && b && b.gameObject.activeInHierarchy)) { b.started = true; b.Send("Start"); }
-			foreach (var b in live.Where(b => b.started && b.enabled && b && b.gameObject.activeInHierarchy)) b.Send("Update");
+			bool Running(Behaviour b) { return b && b.enabled && b.gameObject.activeInHierarchy; }
+			foreach (var b in live.Where(b => !b.started && Running(b))) { b.started = true; b.Send("Start"); }
+			foreach (var b in live.Where(b => b.started && Running(b))) b.Send("Update");
 			Coroutine.ResumeDue();
 			Object.DestroyDue();
 			Input.pressed.Clear();

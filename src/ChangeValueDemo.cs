@@ -243,8 +243,8 @@ public class ChangeValueDemo : MonoBehaviour {
                 	}
            }
              /// <summary>
-             /// Routes files by exact extension text: ".bmp" goes to LoadBmp and any other, ".BMP"
-             /// included, to eStart with the WWW texture.
+             /// Routes files by extension in any case: ".bmp" goes to LoadBmp and any other to eStart
+             /// with the WWW texture once the request is done.
              /// </summary>
              private void UpdateImage()
 	          {
@@ -253,15 +253,18 @@ public class ChangeValueDemo : MonoBehaviour {
 				 // A path that no longer exists is skipped without any message.
 				 if (File.Exists(path))
                 {
-						if(new FileInfo(path).Extension==".bmp")
+						if(new FileInfo(path).Extension.ToLower()==".bmp")
 						{
 							LoadBmp(path);
 						}
 						else
 						{
+							// Until the request is done its texture is only a placeholder.
+							while(!wwwLoader.isDone){}
                    			 eStart(wwwLoader.texture);
 						}
 					}
+				wwwLoader.Dispose();
 		  }
 		  
 		  /// <summary>
@@ -289,9 +292,9 @@ public class ChangeValueDemo : MonoBehaviour {
 		  }
 		  
 		  /// <summary>
-		  /// Waits for the file request to finish, takes the file name for the button label, turns
-		  /// the data into an AudioClip, saves the path under the slot number and then applies the
-		  /// clip.
+		  /// Waits for the file request to finish and stops if it failed, takes the file name for the
+		  /// button label, turns the data into an AudioClip, saves the path under the slot number and
+		  /// then applies the clip.
 		  /// </summary>
 		  IEnumerator Mp3file(string pathway,int soundselection)
 		 {
@@ -299,6 +302,12 @@ public class ChangeValueDemo : MonoBehaviour {
 			WWW www = new WWW( "file:///"+pathway);
 			print( "file:///"+pathway);
 			yield return www;
+			// A file that can't be read leaves the slot, its button and the saved path as they were.
+			if(www.error!=null)
+			{
+				www.Dispose();
+				yield break;
+			}
 			// An empty path leaves Soundname unchanged.
 			if(pathway!=string.Empty)
 			{
@@ -307,6 +316,7 @@ public class ChangeValueDemo : MonoBehaviour {
 			}
 			
 			audiofiles = www.GetAudioClip();
+			www.Dispose();
 			// saveAudiofilesystem ignores an empty path, so only non-empty paths are remembered.
 			ClickChangeSound.instance.saveAudiofilesystem(soundselection,pathway);
 			SetSound(soundselection,audiofiles);

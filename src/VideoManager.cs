@@ -65,6 +65,8 @@ public class VideoManager : MonoBehaviour
     }
     public void Sceneload()
     {
+        // Skipping ends the video's timer, so the step doesn't run a second time.
+        StopAllCoroutines();
         StartCoroutine(LoadSceneManager());
     }
     private void Update()
@@ -72,7 +74,7 @@ public class VideoManager : MonoBehaviour
         if( Input.GetKeyDown(KeyCode.Escape) && !iscall)
         {
             iscall=true;
-            if(SceneManager.GetActiveScene().buildIndex==0)
+            if(GoToNextLevel && SceneManager.GetActiveScene().buildIndex==0)
             {
                  Sceneload();
             }

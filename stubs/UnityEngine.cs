@@ -222,6 +222,7 @@ namespace UnityEngine
 			co.Advance();
 			return co;
 		}
+		public void StopAllCoroutines() { Coroutine.StopAll(this); }
 		public static void print(object message) { Debug.Log(message); }
 	}
 
@@ -246,6 +247,8 @@ namespace UnityEngine
 			foreach (var co in waiting.ToList())
 			{
 				if (!waiting.Contains(co) || co.frame >= Time.frameCount || co.until > Time.time) continue;
+				// A file request is done by the next frame, however short the frame is.
+				while (co.routine.Current is WWW w && !w.isDone) System.Threading.Thread.Yield();
 				waiting.Remove(co);
 				if (co.owner && co.owner.gameObject.activeInHierarchy) co.Advance();
 			}

@@ -106,20 +106,36 @@ namespace UnityEngine
 
 	public class AudioListener : Behaviour { }
 
-	/// <summary>Reads local files at once; a yield on it resumes the next frame.</summary>
-	public class WWW
+	/// <summary>
+	/// Reads a local file on a worker thread, as the engine does; a yield on it resumes the next frame.
+	/// texture decodes png and jpg only and gives an 8×8 placeholder until then or for other data.
+	/// </summary>
+	public class WWW : IDisposable
 	{
 		readonly string path;
-		Texture2D decoded;
-		public WWW(string url) { path = url.StartsWith("file:///") ? url.Substring(8) : url; }
+		readonly System.Threading.Tasks.Task<Texture2D> request;
+		public WWW(string url)
+		{
+			path = url.StartsWith("file:///") ? url.Substring(8) : url;
+			request = System.Threading.Tasks.Task.Run(() => Image(File.ReadAllBytes(path)));
+		}
+		static Texture2D Image(byte[] data)
+		{
+			bool pngOrJpg = data.Length > 1 && (data[0] == 0x89 && data[1] == 'P' || data[0] == 0xFF && data[1] == 0xD8);
+			return pngOrJpg ? Texture2D.Decode(data) : null;
+		}
+		public bool isDone { get { return request.IsCompleted; } }
+		public string error { get { return request.IsFaulted ? request.Exception.InnerException.Message : null; } }
 		public Texture2D texture
 		{
-			get { return decoded ?? (decoded = Texture2D.Decode(File.ReadAllBytes(path))); }
+			get { return request.IsCompletedSuccessfully && request.Result != null ? request.Result : new Texture2D(8, 8); }
 		}
 		public AudioClip GetAudioClip()
 		{
 			return File.Exists(path) ? new AudioClip { name = Path.GetFileNameWithoutExtension(path) } : null;
 		}
+		/// <summary>Nothing native to release here.</summary>
+		public void Dispose() { }
 	}
 
 	/// <summary>Key=value lines in a file, written on each change so they last to the next start.</summary>

@@ -33,7 +33,7 @@ public class JobTests : IDisposable
 		byte[] data = Enumerable.Range(0, width * height * 4).Select(i => i % 4 == 0 ? red : (byte)255).ToArray();
 		using var stream = File.Create(path);
 		var writer = new ImageWriter();
-		if (name.EndsWith(".bmp")) writer.WriteBmp(data, width, height, ColorComponents.RedGreenBlueAlpha, stream);
+		if (name.ToLowerInvariant().EndsWith(".bmp")) writer.WriteBmp(data, width, height, ColorComponents.RedGreenBlueAlpha, stream);
 		else if (name.EndsWith(".jpg")) writer.WriteJpg(data, width, height, ColorComponents.RedGreenBlueAlpha, stream, 100);
 		else writer.WritePng(data, width, height, ColorComponents.RedGreenBlueAlpha, stream);
 		return path;
@@ -49,6 +49,7 @@ public class JobTests : IDisposable
 	[Theory]
 	[InlineData("red.png", 2)]
 	[InlineData("red.bmp", 5)]
+	[InlineData("RED.BMP", 7)]
 	public void ReplacedIconIsScaledShownAndSaved(string file, int icon)
 	{
 		Game();
@@ -242,6 +243,11 @@ public class JobTests : IDisposable
 		Program.Start();
 		Program.videoManager.GoToNextLevel = false;
 		Program.Run("wait 5.2");
+		Assert.True(Application.quit);
+		Assert.False(Program.loadingPage.activeSelf);
+		Program.Start();
+		Program.videoManager.GoToNextLevel = false;
+		Program.Run("escape");
 		Assert.True(Application.quit);
 		Assert.False(Program.loadingPage.activeSelf);
 	}

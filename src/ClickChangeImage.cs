@@ -88,7 +88,7 @@ public class ClickChangeImage : MonoBehaviour {
 	public void VisibleAtGame()
 	{
 		ObjectTovisible.SetActive(true);
-		BackgroundPrefab.gameObject.SetActive(true);
+		BackgroundPrefab.SetActive(true);
 	}
 	public void SetTheImage(Sprite sprite)
 	{
@@ -104,7 +104,7 @@ public class ClickChangeImage : MonoBehaviour {
 	public void CloseButton()
 	{
 		ObjectTovisible.SetActive(false);
-		BackgroundPrefab.gameObject.SetActive(false);
+		BackgroundPrefab.SetActive(false);
 		// Slots are rebuilt only when something changed since the last close.
 		if(ChangeValueDemo.instance.isSetsomething)
 		{

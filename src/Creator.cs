@@ -28,7 +28,7 @@ public class Creator : MonoBehaviour {
 			return null;
 		}
 
-		var instance = Instantiate (prefab, position, Quaternion.identity) as GameObject;
+		var instance = Instantiate (prefab, position, Quaternion.identity);
 
 		if (parent) {
 			// Assigning parent keeps the world scale, so setting localScale to the parent's world

@@ -81,7 +81,6 @@ namespace UnityEngine
 			all.Add(this);
 			foreach (Type type in components.Where(t => t != typeof(RectTransform))) AddComponent(type);
 		}
-		public GameObject gameObject { get { return this; } }
 		public bool activeSelf { get { return active; } }
 		public bool activeInHierarchy
 		{

@@ -28,7 +28,7 @@ public class ChangeValueDemo : MonoBehaviour {
 	/// <summary>
 	/// Holds the audio filter (wav, ogg, mp3) used by FindSound.
 	/// </summary>
-	List<ExtensionFilter> Videoextensions;
+	List<ExtensionFilter> Soundextensions;
 	[HideInInspector]
 	public bool isSetsomething=false;
 	public SpriteRenderer BackGroundImage;
@@ -66,9 +66,9 @@ public class ChangeValueDemo : MonoBehaviour {
 		extensions = new List<ExtensionFilter>();
 		ExtensionFilter ex = new ExtensionFilter("*", new string[3] { "jpg", "png", "bmp" });
 		extensions.Add(ex);
-		Videoextensions = new List<ExtensionFilter>();
+		Soundextensions = new List<ExtensionFilter>();
 		ExtensionFilter ex1 = new ExtensionFilter("*", new string[3] { "wav","ogg","mp3" });
-		Videoextensions.Add(ex1);
+		Soundextensions.Add(ex1);
 	}
 	/// <summary>
 	/// Scales by drawing the source into a temporary render target and reading the pixels back into
@@ -95,20 +95,20 @@ public class ChangeValueDemo : MonoBehaviour {
 	/// Applies a texture read through WWW to the background or to reel icon setImagenumber, then
 	/// shows it in the panel, saves its path and sets the saved-images marker.
 	/// </summary>
-	public void eStart(Texture newcome)
+	public void eStart(Texture loadedTexture)
 	{
 		if(issetbackground)
 		{
 			// A background must be at least 512 on both sides; 800×400 fails on height and only
 			// opens the PixelDefineSection notice.
-			if(newcome.width<512  || newcome.height<512)
+			if(loadedTexture.width<512  || loadedTexture.height<512)
 			{
 				ClickChangeImage.instance.PixelDefineSection.SetActive(true);
 				return;
 			}
 			// The new background takes the current background texture's size and pixels-per-unit,
 			// so it fills the same area.
-			Sprite sprite1 = Sprite.Create (Resize((Texture2D)newcome,BackGroundImage.sprite.texture.width,BackGroundImage.sprite.texture.height), new Rect (0, 0, BackGroundImage.sprite.texture.width, BackGroundImage.sprite.texture.height), new Vector2 (0.5f, 0.5f), BackGroundImage.sprite.pixelsPerUnit);
+			Sprite sprite1 = Sprite.Create (Resize((Texture2D)loadedTexture,BackGroundImage.sprite.texture.width,BackGroundImage.sprite.texture.height), new Rect (0, 0, BackGroundImage.sprite.texture.width, BackGroundImage.sprite.texture.height), new Vector2 (0.5f, 0.5f), BackGroundImage.sprite.pixelsPerUnit);
 			BackGroundImage.sprite=sprite1;
 			isSetsomething=true;
 			ClickChangeImage.instance.ChangeTheBackgroundImage(sprite1);
@@ -121,7 +121,7 @@ public class ChangeValueDemo : MonoBehaviour {
 			Mkey.SlotController SC = FindObjectOfType<Mkey.SlotController> ();
 			print (SC.slotIcons[0].iconSprite.texture.width.ToString () + " " + SC.slotIcons[0].iconSprite.texture.height.ToString ());
 			// Every icon is forced to 400×300, so a 1000×1000 picture is squashed to 4:3.
-			Texture2D newTexture = Resize ((Texture2D)newcome, 400, 300);
+			Texture2D newTexture = Resize ((Texture2D)loadedTexture, 400, 300);
 			// Using icon 0's pixels-per-unit keeps every replaced icon at the same world size.
 			Sprite sprite = Sprite.Create (newTexture, new Rect (0, 0, 400, 300), new Vector2 (0.5f, 0.5f), SC.slotIcons [0].iconSprite.pixelsPerUnit);
 			SC.slotIcons[setImagenumber].iconSprite = sprite;
@@ -273,13 +273,13 @@ public class ChangeValueDemo : MonoBehaviour {
 		  /// </summary>
 		  public void FindSound(int soundselection)
 		  {
-			  string[] paths = StandaloneFileBrowser.OpenFilePanel("Open File", "", Videoextensions.ToArray(), false);
+			  string[] paths = StandaloneFileBrowser.OpenFilePanel("Open File", "", Soundextensions.ToArray(), false);
               Soundname="";
 			  if (paths.Length > 0)
               {
                 path = paths[0];
 				
-                StartCoroutine(Mp3file(path,soundselection));
+                StartCoroutine(LoadSoundFile(path,soundselection));
               }
 		  }
 
@@ -288,7 +288,7 @@ public class ChangeValueDemo : MonoBehaviour {
 		  /// </summary>
 		  public void SetTheAudioLoad(string newpath,int position)
 		  {
-			  StartCoroutine(Mp3file(newpath,position));
+			  StartCoroutine(LoadSoundFile(newpath,position));
 		  }
 		  
 		  /// <summary>
@@ -296,7 +296,7 @@ public class ChangeValueDemo : MonoBehaviour {
 		  /// button label, turns the data into an AudioClip, saves the path under the slot number and
 		  /// then applies the clip.
 		  /// </summary>
-		  IEnumerator Mp3file(string pathway,int soundselection)
+		  IEnumerator LoadSoundFile(string pathway,int soundselection)
 		 {
 			print(soundselection.ToString()+"soundnumber");
 			WWW www = new WWW( "file:///"+pathway);
@@ -327,9 +327,9 @@ public class ChangeValueDemo : MonoBehaviour {
 		/// Maps sound slots 0–20 to clip fields on the sound controller, with 16–20 filling
 		/// reelSpin entries 0–4. Any other number assigns nothing but still updates that button.
 		/// </summary>
-		public void SetSound(int soundseletion,AudioClip audiofile)
+		public void SetSound(int soundselection,AudioClip audiofile)
 		{
-			switch (soundseletion) 
+			switch (soundselection) 
 				{
 					case 0:
 					FindObjectOfType<Mkey.SoundMasterController>().menuClick=audiofile;
@@ -408,7 +408,7 @@ public class ChangeValueDemo : MonoBehaviour {
 				}
 				// Labels the button with Soundname; ResetAudioClip then overwrites this label with
 				// its own text.
-				ClickChangeSound.instance.ChangeButtonColor(soundseletion,Color.white,Soundname,audiofile);
+				ClickChangeSound.instance.ChangeButtonColor(soundselection,Color.white,Soundname,audiofile);
 
 		}
 

@@ -26,7 +26,7 @@ public class ClickChangeSound : MonoBehaviour {
      /// <summary>
      /// Slot now previewing; 150 lies outside slots 0–20 and means none.
      /// </summary>
-     private int tempclipnumbers=150;
+     private int playingclipnumber=150;
      public List<AudioSource> collectionofaudioSource;
      [Header("Pause button configuare")]
      public GameObject [] pauseButton;
@@ -75,12 +75,12 @@ public class ClickChangeSound : MonoBehaviour {
         if(audiocollectionchangefile[clipnumber]==null)
          return;
        
-        if(tempclipnumbers==clipnumber)
+        if(playingclipnumber==clipnumber)
         {
             listner.enabled=false;
             ASource.enabled=false;
             DisablePauseButton();
-            tempclipnumbers=150;
+            playingclipnumber=150;
         }
         else
         {
@@ -90,7 +90,7 @@ public class ClickChangeSound : MonoBehaviour {
             ASource.Play();
             DisablePauseButton();
             pauseButton[clipnumber].SetActive(true);
-            tempclipnumbers=clipnumber;
+            playingclipnumber=clipnumber;
         }
         
          

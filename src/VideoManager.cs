@@ -37,7 +37,7 @@ public class VideoManager : MonoBehaviour
         video_player.Stop();
         if(GoToNextLevel)
         {
-            StartCoroutine(LoadSceneManager());
+            StartCoroutine(ShowLoadingPage());
         }
         else
         {
@@ -46,7 +46,7 @@ public class VideoManager : MonoBehaviour
         
     }
 
-    private IEnumerator LoadSceneManager()
+    private IEnumerator ShowLoadingPage()
     {
         video_player.Stop();
         LoadingPage.SetActive(true);
@@ -67,7 +67,7 @@ public class VideoManager : MonoBehaviour
     {
         // Skipping ends the video's timer, so the step doesn't run a second time.
         StopAllCoroutines();
-        StartCoroutine(LoadSceneManager());
+        StartCoroutine(ShowLoadingPage());
     }
     private void Update()
     {

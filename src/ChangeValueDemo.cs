@@ -64,11 +64,9 @@ public class ChangeValueDemo : MonoBehaviour {
 	{
 		
 		extensions = new List<ExtensionFilter>();
-		ExtensionFilter ex = new ExtensionFilter("*", new string[3] { "jpg", "png", "bmp" });
-		extensions.Add(ex);
+		extensions.Add(new ExtensionFilter("*", new string[3] { "jpg", "png", "bmp" }));
 		Soundextensions = new List<ExtensionFilter>();
-		ExtensionFilter ex1 = new ExtensionFilter("*", new string[3] { "wav","ogg","mp3" });
-		Soundextensions.Add(ex1);
+		Soundextensions.Add(new ExtensionFilter("*", new string[3] { "wav","ogg","mp3" }));
 	}
 	/// <summary>
 	/// Scales by drawing the source into a temporary render target and reading the pixels back into

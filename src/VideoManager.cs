@@ -32,8 +32,7 @@ public class VideoManager : MonoBehaviour
     private IEnumerator AccessLoadingpage()
     {
         // Waits the video's length in seconds, as read at Start.
-        float startload = (float)video_player.length;
-        yield return new WaitForSeconds(startload);
+        yield return new WaitForSeconds((float)video_player.length);
         video_player.Stop();
         if(GoToNextLevel)
         {
